@@ -60,7 +60,7 @@ public class GGSelect : MonoBehaviour {
     {
         selectContainer.SetActive(true);
         gameContainer.SetActive(false);
-        items[0].SetActive(true);
+        items[levelIndex].SetActive(true);
     }
     public void CloseSelect()
     {
