@@ -51,14 +51,12 @@ namespace UnityEngine
     /// <summary>Enumerating a transform gives its children, as in Unity.</summary>
     public class Transform : Component, IEnumerable
     {
-        Transform parentTransform;
         readonly List<Transform> children = new List<Transform>();
         public Quaternion rotation;
 
         public Transform parent
         {
-            get => parentTransform;
-            set { parentTransform = value; value.children.Add(this); }
+            set => value.children.Add(this);
         }
         public IEnumerator GetEnumerator() => children.GetEnumerator();
     }
