@@ -173,6 +173,7 @@ public class GGGame : MonoBehaviour {
         {
             SetDefaultColor();
         }
+        valueLabel.gameObject.SetActive(false);
         activeGunScript.LaserActive(false);
         laserActive = false;
         powerButtonSprite.sprite2D = offSprite;
