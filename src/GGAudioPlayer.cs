@@ -158,7 +158,7 @@ public class GGAudioPlayer : MonoBehaviour
             // An unknown postfix is ignored.
             if (loopObjectsList.ContainsKey(postfix))
             {
-                Destroy(loopObjectsList[postfix].gameObject);
+                Destroy(loopObjectsList[postfix]);
                 loopObjectsList.Remove(postfix);
             }
         }

@@ -32,7 +32,6 @@ namespace UnityEngine
         readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
         public bool activeSelf { get; private set; } = true;
-        public GameObject gameObject => this;
 
         public GameObject()
         {
